@@ -9,7 +9,6 @@ using System.Security;
 using System.Security.Permissions;
 using R2API;
 using R2API.Utils;
-using RoR2.CharacterAI;
 using UnityEngine.AddressableAssets;
 using UnityEngine.Networking;
 

@@ -1,4 +1,3 @@
-using BepInEx.Configuration;
 using EmotesAPI;
 using RoR2;
 using System.Collections.Generic;
