@@ -31,7 +31,6 @@ public static class Program
         WriteLine($"tracker: {sp00kyEmotesPlugin.tracker.name}, BoneMapperTracker {(bool)sp00kyEmotesPlugin.tracker.GetComponent<BoneMapperTracker>()}");
         WriteLine($"Risk of Rain 2 prefabs: {Names(new[] { Assets.muzzleFlashPrefab, Assets.tracerPrefab, Assets.hitEffectPrefab, Assets.ejectPrefab })}");
         SpawnSurvivor();
-        sounds = AkSoundEngine.posted.Count;
         foreach (var step in args)
             Step(step);
     }
