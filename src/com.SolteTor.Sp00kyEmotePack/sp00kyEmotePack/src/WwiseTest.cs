@@ -18,12 +18,12 @@ namespace sp00kyEmotes
         public bool destroy;
 
         int[] times = new int[] { 3780, 13890, 24000, 34100, 54310 };
-        AKRESULT aKRESULT;
-        Scripts.BoneMapperTracker boneMapper;
+        AKRESULT playPositionResult;
+        Scripts.BoneMapperTracker boneMapperTracker;
 
 		void Start()
         {
-            boneMapper = sp00kyEmotesPlugin.tracker.GetComponent<Scripts.BoneMapperTracker>();
+            boneMapperTracker = sp00kyEmotesPlugin.tracker.GetComponent<Scripts.BoneMapperTracker>();
         }
 
         private void Update()
@@ -36,41 +36,41 @@ namespace sp00kyEmotes
 
         void UpdateSpeed()
         {
-            aKRESULT = AkSoundEngine.GetSourcePlayPosition(playingID, out msTime);
+            playPositionResult = AkSoundEngine.GetSourcePlayPosition(playingID, out msTime);
             if (msTime < times[0])
             {
                 if (CustomEmotesAPI.localMapper.a2.speed != 1)
-                    boneMapper.UpdateSpeed(1);
+                    boneMapperTracker.UpdateSpeed(1);
             }
 
             else if (msTime < times[1] && msTime > times[0])
 			{
                 if (CustomEmotesAPI.localMapper.a2.speed != 2)
-                    boneMapper.UpdateSpeed(2);
+                    boneMapperTracker.UpdateSpeed(2);
             }
 
             else if (msTime < times[2] && msTime > times[1])
 			{
                 if (CustomEmotesAPI.localMapper.a2.speed != 4)
-                    boneMapper.UpdateSpeed(4);
+                    boneMapperTracker.UpdateSpeed(4);
             }
 
             else if (msTime < times[3] && msTime > times[2])
 			{
                 if (CustomEmotesAPI.localMapper.a2.speed != 2)
-                    boneMapper.UpdateSpeed(2);
+                    boneMapperTracker.UpdateSpeed(2);
             }
 
             else if (msTime < times[4] && msTime > times[3])
 			{
                 if (CustomEmotesAPI.localMapper.a2.speed != 4)
-                    boneMapper.UpdateSpeed(4);
+                    boneMapperTracker.UpdateSpeed(4);
             }
 
             else if (msTime > times[4] && msTime < 83350)
 			{
                 if (CustomEmotesAPI.localMapper.a2.speed != 2)
-                    boneMapper.UpdateSpeed(2);
+                    boneMapperTracker.UpdateSpeed(2);
             }
         }
 
