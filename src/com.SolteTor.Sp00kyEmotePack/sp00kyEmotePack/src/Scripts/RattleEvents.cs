@@ -31,21 +31,21 @@ namespace sp00kyEmotes.Scripts
             muzzleFlash.origin = muzzleFlash.rootObject.transform.position;
             muzzleFlash.rotation = muzzleFlash.rootObject.transform.rotation;
 
-            effectData = new EffectData();
-            effectData.SetNetworkedObjectReference(childLocator.FindChildGameObject("Eject"));
-            effectData.origin = effectData.rootObject.transform.position;
+            ejectEffect = new EffectData();
+            ejectEffect.SetNetworkedObjectReference(childLocator.FindChildGameObject("Eject"));
+            ejectEffect.origin = ejectEffect.rootObject.transform.position;
         }
 
         EffectData muzzleFlash;
-        EffectData effectData;
+        EffectData ejectEffect;
 
 		void Update()
         {
             muzzleFlash.origin = childLocator.FindChildGameObject("Muzzle").transform.position;
             muzzleFlash.rotation = muzzleFlash.rootObject.transform.rotation;
 
-            effectData.origin = childLocator.FindChildGameObject("Eject").transform.position;
-            effectData.rotation = effectData.rootObject.transform.rotation;
+            ejectEffect.origin = childLocator.FindChildGameObject("Eject").transform.position;
+            ejectEffect.rotation = ejectEffect.rootObject.transform.rotation;
         }
 
         float damage = 1;
@@ -55,7 +55,7 @@ namespace sp00kyEmotes.Scripts
         public void Shoot()
         {
             EffectManager.SpawnEffect(muzzleFlashPrefab, muzzleFlash, false);
-            EffectManager.SpawnEffect(ejectPrefab, effectData, false);
+            EffectManager.SpawnEffect(ejectPrefab, ejectEffect, false);
         }
     }
 }
