@@ -104,19 +104,18 @@ namespace sp00kyEmotes
 
         public static void ScaleWorldProp(BoneMapper animationPlayer, GameObject prop)
         {
-            var tempTransform = prop.transform.parent;
-            var localScale = animationPlayer.scale;
+            var parent = prop.transform.parent;
 
             if (prop.transform.parent == null)
             {
-                prop.transform.localScale *= localScale;
+                prop.transform.localScale *= animationPlayer.scale;
 
                 return;
             }
 
             prop.transform.SetParent(null);
-            prop.transform.localScale *= localScale;
-            prop.transform.SetParent(tempTransform);
+            prop.transform.localScale *= animationPlayer.scale;
+            prop.transform.SetParent(parent);
         }
 
         void CreateCollection()
